@@ -1,0 +1,13 @@
+using Common.Behaviours;
+using UnityEngine;
+
+namespace Gameplay
+{
+    public class ParticlesSpawner : GameObjectsSpawner
+    {
+        void Awake()
+        {
+            RegisterPrefab((int)ParticleType.BLOOD, "Blood");
+        }
+    }
+}
