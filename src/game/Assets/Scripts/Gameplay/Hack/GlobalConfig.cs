@@ -9,7 +9,7 @@ namespace Gameplay
         public EaseType cameraFovZoomOutEaseType;
 
         public int bestTargetPoints = 100;
-        public AnimationCurve bestTargetPointsCurve = AnimationCurve.Linear(0f, 1f, 1f, 0f);
+        public AnimationCurve bestTargetPointsCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
 
         public float beforeSuccessWaitDuration = 1f;
         public float beforeFailureWaitDuration = .5f;

@@ -3,8 +3,12 @@ using UnityEngine;
 
 namespace Gameplay.Enemies
 {
-	public class EnemyConfiguration : MonoBehaviour
+	public class EnemiesSpawnConfiguration : MonoBehaviour
 	{
+		public int count = 1;
+
+		public float spawnInterval = 1f;
+
 		public Enemy[] enemies;
 
 		public EnemyMovement[] movements;

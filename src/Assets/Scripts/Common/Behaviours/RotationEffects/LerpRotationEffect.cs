@@ -1,0 +1,9 @@
+using System;
+
+namespace Common.Behaviours.RotationEffects
+{
+    [Serializable]
+    public class LerpRotationEffect
+    {
+    }
+}

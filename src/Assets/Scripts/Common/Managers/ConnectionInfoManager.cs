@@ -1,0 +1,8 @@
+namespace Common.Managers
+{
+    public class ConnectionInfoManager : Manager
+    {
+        public string gameName;
+        public string homeURL;
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Managers.States
+{
+    public class StartParameter
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace Common.Utils
+{
+    public enum EaseType
+    {
+        Linear,
+        OutBack
+    }
+}

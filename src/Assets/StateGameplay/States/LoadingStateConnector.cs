@@ -1,0 +1,8 @@
+using Common.Managers.States.UI;
+
+namespace Gameplay.States
+{
+    public class LoadingStateConnector : UIConnector
+    {
+    }
+}
