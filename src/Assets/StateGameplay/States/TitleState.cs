@@ -15,11 +15,6 @@ namespace Gameplay.States
             connector.onPlayButtonClicked = OnPlay;
             connector.onSoundOnOffButtonClicked = Manager.Get<MixersManager>().SwapMainMute;
             connector.onAchievementsButtonClicked = Social.ShowAchievementsUI;
-
-            if (!Manager.Get<MusicManager>().IsPlaying())
-            {
-                Manager.Get<MusicManager>().Play();
-            }
         }
 
         private void OnPlay()
