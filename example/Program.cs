@@ -93,7 +93,7 @@ public static class Program
         Console.WriteLine("  buttons " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<Button>()
             .Where(b => b.isActiveAndEnabled).Select(b => Label(b) != null ? b.name + "[" + Label(b) + "]" : b.name)));
         PlayerCrosshair crosshair = UnityEngine.Object.FindObjectOfType<PlayerCrosshair>();
-        if (crosshair != null && crosshair.crosshairImage.color.a > 0f)
+        if (crosshair != null)
         {
             Vector2 anchor = crosshair.crosshairRect.anchorMin;
             Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  crosshair at ({0:0}, {1:0}) alpha {2:0.00}",
