@@ -45,11 +45,11 @@ public static class Program
         return float.Parse(word, CultureInfo.InvariantCulture);
     }
 
-    /// The active button with that name, or else the one whose label shows it (the level map's numbers).
+    /// The active button whose label shows that text (the level map's numbers), or else the one with that name.
     public static Button FindButton(string name)
     {
         Button[] buttons = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.isActiveAndEnabled && b.interactable).ToArray();
-        return buttons.FirstOrDefault(b => b.name == name) ?? buttons.FirstOrDefault(b => Label(b) == name);
+        return buttons.FirstOrDefault(b => Label(b) == name) ?? buttons.FirstOrDefault(b => b.name == name);
     }
 
     private static string Label(Button button)

@@ -50,7 +50,7 @@ namespace UnityEngine
         public static void ReportScore(long score, string board, Action<bool> callback)
         {
             Host.log("[social] score " + score + " on " + board);
-            if (!scores.TryGetValue(board, out long best) || score > best) scores[board] = score;
+            scores[board] = score;
             callback?.Invoke(true);
         }
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)

@@ -36,8 +36,8 @@ namespace Game.Tests
         protected static Button FindButton(string name)
         {
             Button[] buttons = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.isActiveAndEnabled).ToArray();
-            return buttons.FirstOrDefault(b => b.name == name)
-                ?? buttons.FirstOrDefault(b => b.GetComponentInChildren<Text>() != null && b.GetComponentInChildren<Text>().text == name);
+            return buttons.FirstOrDefault(b => b.GetComponentInChildren<Text>() != null && b.GetComponentInChildren<Text>().text == name)
+                ?? buttons.FirstOrDefault(b => b.name == name);
         }
 
         protected static void Click(string name)

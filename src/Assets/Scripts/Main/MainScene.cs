@@ -349,7 +349,7 @@ namespace Gameplay
                     Spawn(2, 2f, soldiers, eased), Spawn(2, 3f, allies, showHide)),
                 Level(Win(SerializedLevelWinRule.WinRuleType.OUT_OF_TIME, 20), Lose(SerializedLevelLoseRule.LoseRuleType.DIE, 0), 0f,
                     Spawn(3, 4f, soldiers, attacking)),
-                Level(Win(SerializedLevelWinRule.WinRuleType.TARGET_KILLS, 3), Lose(SerializedLevelLoseRule.LoseRuleType.OUT_OF_AMMO, 10), -0.2f,
+                Level(Win(SerializedLevelWinRule.WinRuleType.TARGET_KILLS, 3), Lose(SerializedLevelLoseRule.LoseRuleType.OUT_OF_TIME, 120), -0.2f,
                     Spawn(2, 2f, soldiers, accumulated), Spawn(2, 3f, soldiers, showEaseHide)),
             };
         }
