@@ -333,7 +333,8 @@ namespace Gameplay
             ShowEaseHideEnemyMovement showEaseHide = Movement<ShowEaseHideEnemyMovement>(new Vector3(-8f, 0f, 20f), new Vector3(0f, 0f, 20f));
             showEaseHide.easeType = Common.Utils.EaseType.OutBack;
             showEaseHide.speed = 2f;
-            NavMeshEnemyMovement attacking = Movement<NavMeshEnemyMovement>(new Vector3(0f, 0f, 25f), new Vector3(0f, 0f, 10f), new Vector3(0f, 0f, 1f));
+            // Runs at the player (ending at him, so that it comes within attack distance) and reaches him within level 4's 20 s.
+            NavMeshEnemyMovement attacking = Movement<NavMeshEnemyMovement>(new Vector3(0f, 0f, 16f), new Vector3(0f, 0f, 10f), Vector3.zero);
             attacking.attacking = true;
             attacking.disposeOnArrive = true;
             AccumulatedEnemyMovement accumulated = Movement<AccumulatedEnemyMovement>();

@@ -37,7 +37,7 @@ namespace Gameplay.Enemies.Movements
 			segmentTime += Time.deltaTime;
 			float t = duration > 0f ? Mathf.Clamp01(segmentTime / duration) : 1f;
 
-			transform.position = Vector3.Lerp(from, to, Easing.Ease(easeType, 0f, 1f, t));
+			transform.position = Vector3.LerpUnclamped(from, to, Easing.Ease(easeType, 0f, 1f, t));
 			if (duration > 0f)
 				transform.rotation = Quaternion.LookRotation(to - from);
 
