@@ -111,7 +111,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public float GetFloat(string name) { return Get(name); }
         public void SetTrigger(string name) { parameters[name] = 1f; triggers.Add(name); }
-        public void ResetTrigger(string name) { parameters[name] = 0f; triggers.Add(name); }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {

@@ -15,7 +15,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f, pitch = 1f, panStereo, spatialBlend;
         public bool loop, mute, playOnAwake = true;
-        public AudioMixerGroup outputAudioMixerGroup;
         bool playing;
         public float time;
         public bool isPlaying => playing;
@@ -26,10 +25,6 @@ namespace UnityEngine
             Host.log("[audio] play " + clip.name);
             playing = true;
             time = 0;
-        }
-        public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f)
-        {
-            if (oneShot != null) Host.log("[audio] play " + oneShot.name);
         }
         public void Stop() { playing = false; time = 0; }
 
@@ -67,8 +62,4 @@ namespace UnityEngine.Audio
         public bool GetFloat(string name, out float value) => parameters.TryGetValue(name, out value);
     }
 
-    public class AudioMixerGroup : Object
-    {
-        public AudioMixer audioMixer;
-    }
 }

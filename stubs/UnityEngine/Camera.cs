@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         public float fieldOfView = 60f;                                 // vertical, degrees
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
 
         public static Camera main
         {

@@ -12,14 +12,12 @@ namespace UnityEngine
     {
         public bool useWorldSpace = true;
         readonly List<Vector3> positions = new List<Vector3>();
-        public int positionCount => positions.Count;
         public void SetVertexCount(int count)
         {
             if (count < positions.Count) positions.RemoveRange(count, positions.Count - count);
             while (positions.Count < count) positions.Add(Vector3.zero);
         }
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-        public Vector3 GetPosition(int index) => positions[index];
     }
 }
 

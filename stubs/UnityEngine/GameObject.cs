@@ -89,7 +89,6 @@ namespace UnityEngine
             return c;
         }
 
-        public bool CompareTag(string tag) { return this.tag == tag; }
 
         public T GetComponent<T>()
         {

@@ -100,7 +100,6 @@ namespace UnityEngine
 
         public static void RegisterScene(string name, Action build) { scenes[name] = build; }
         public static void SetLayerName(int layer, string name) { LayerMask.SetName(layer, name); }
-        public static void SetResource(string path, Object obj) { Resources.Set(path, obj); }
 
         public static void MouseDown(Vector2 pos) { Input.Press(pos); }
         public static void MouseMove(Vector2 pos) { Input.Move(pos); }

@@ -16,7 +16,6 @@ namespace UnityEngine
         public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : frameDelta; } }
         public static float unscaledDeltaTime { get { return realDelta; } }
         public static float realtimeSinceStartup { get { return (float)realNow; } }
-        public static float unscaledTime { get { return (float)realNow; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get { return scale; } set { scale = Math.Max(0f, value); } }
         public static int frameCount { get; internal set; }
@@ -75,19 +74,15 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) { return values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
         public static float GetFloat(string key, float defaultValue = 0f) { return values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
-        public static string GetString(string key, string defaultValue = "") { return values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
         public static void SetInt(string key, int value) { values[key] = value; }
         public static void SetFloat(string key, float value) { values[key] = value; }
-        public static void SetString(string key, string value) { values[key] = value; }
         public static bool HasKey(string key) { return values.ContainsKey(key); }
         public static void DeleteKey(string key) { values.Remove(key); }
         public static void DeleteAll() { values.Clear(); }
-        public static void Save() { }
     }
 
     public static class Resources
     {
-        static readonly Dictionary<string, Object> given = new Dictionary<string, Object>();
         static readonly Dictionary<string, Object> made = new Dictionary<string, Object>();
         static GameObject store;
 
@@ -95,9 +90,8 @@ namespace UnityEngine
         public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static Object Load(string path, Type type)
         {
-            if (given.TryGetValue(path, out Object o) && o && type.IsInstanceOfType(o)) return o;
             string key = type.FullName + ":" + path;
-            if (made.TryGetValue(key, out o) && o) return o;
+            if (made.TryGetValue(key, out Object o) && o) return o;
             if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 if (!store)
@@ -118,8 +112,7 @@ namespace UnityEngine
             return o;
         }
 
-        internal static void Set(string path, Object obj) { given[path] = obj; }
-        internal static void Reset() { given.Clear(); made.Clear(); store = null; }
+        internal static void Reset() { made.Clear(); store = null; }
     }
 
     public static class Application

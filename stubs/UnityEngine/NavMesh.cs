@@ -13,7 +13,6 @@ namespace UnityEngine
         public float acceleration = 8f;
         public float angularSpeed = 120f;
         public bool autoBraking = true;
-        public float stoppingDistance;
         public ObstacleAvoidanceType obstacleAvoidanceType = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
 
         Vector3 target;
@@ -21,8 +20,6 @@ namespace UnityEngine
 
         public bool hasPath { get; private set; }
         public Vector3 velocity { get { return currentVelocity; } }
-        public Vector3 destination { get { return hasPath ? target : transform.position; } set { SetDestination(value); } }
-        public float remainingDistance { get { return hasPath ? Vector3.Distance(transform.position, target) : 0f; } }
 
         public bool SetDestination(Vector3 target)
         {
@@ -36,7 +33,7 @@ namespace UnityEngine
             if (dt <= 0f) return;
             Vector3 to = hasPath ? target - transform.position : Vector3.zero;
             float distance = to.magnitude;
-            if (!hasPath || distance <= stoppingDistance || distance < 1e-5f)
+            if (!hasPath || distance < 1e-5f)
             {
                 currentVelocity = Vector3.zero;
                 return;

@@ -216,7 +216,6 @@ namespace UnityEngine
         }
 
         public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
-        public void MovePosition(Vector3 pos) { transform.position = pos; }
 
         internal override void EngineFixedUpdate(float dt)
         {
@@ -312,17 +311,6 @@ namespace UnityEngine
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit hit;
-            return Raycast(origin, direction, out hit, maxDistance, layerMask);
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
-        }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {

@@ -103,7 +103,6 @@ namespace UnityEngine
             p = Quaternion.Inverse(lr) * (p - lp);
             return new Vector3(p.x / ls.x, p.y / ls.y, p.z / ls.z);
         }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 
         internal virtual void CopyLocal(Transform src)
         {
