@@ -13,8 +13,8 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f, pitch = 1f, panStereo, spatialBlend;
-        public bool loop, mute, playOnAwake = true;
+        public float volume = 1f, pitch = 1f, panStereo;
+        public bool loop;
         bool playing;
         public float time;
         public bool isPlaying => playing;
@@ -28,7 +28,6 @@ namespace UnityEngine
         }
         public void Stop() { playing = false; time = 0; }
 
-        void OnEnable() { if (playOnAwake) Play(); }
         void OnDisable() { playing = false; }
 
         internal override void EngineUpdate(float dt)
