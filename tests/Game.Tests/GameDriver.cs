@@ -17,6 +17,11 @@ namespace Game.Tests
     {
         protected GameDriver()
         {
+            StartGame();
+        }
+
+        protected static void StartGame()
+        {
             Host.Reset();
             Host.log = null;
             MainScene.Load();
@@ -53,7 +58,7 @@ namespace Game.Tests
             return UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.isActiveAndEnabled).Select(t => t.text).ToArray();
         }
 
-        /// From the title to the level map, then into the level: its rules (or tutorial) are closed.
+        /// From the title to the level map, then into the level (through the ranking start screen): its rules (or tutorial) are closed.
         protected static void PlayLevel(int levelNo)
         {
             if (!(current is Gameplay.States.ChooseLevelState))
@@ -61,6 +66,10 @@ namespace Game.Tests
                 Click("playButton");
             }
             Click(levelNo.ToString());
+            if (current is Gameplay.States.StartLevelState)
+            {
+                Click("playButton");
+            }
             Run(0.5f);
             Click(levelNo == 1 ? "okButton" : "startButton");
             Run(0.2f);

@@ -151,24 +151,12 @@ namespace Game.Tests
             AssertNoErrors();
         }
 
-        /// A fresh start, the levels before finished, into the level (level 5 through its ranking start screen).
+        /// A fresh start, the levels before finished, into the level.
         private static void Enter(int levelNo)
         {
-            Host.Reset();
-            MainScene.Load();
-            Host.Frame();
+            StartGame();
             FinishLevels(levelNo - 1);
-            if (levelNo != 5)
-            {
-                PlayLevel(levelNo);
-                return;
-            }
-            Click("playButton");
-            Click("5");
-            Click("playButton");
-            Run(0.5f);
-            Click("startButton");
-            Run(0.2f);
+            PlayLevel(levelNo);
         }
 
         private static GameplayStateConnector Hud()
