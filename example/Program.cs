@@ -6,6 +6,7 @@ using Common.Managers.States;
 using Gameplay;
 using Gameplay.Enemies;
 using Gameplay.Player;
+using Gameplay.States;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -92,6 +93,10 @@ public static class Program
         }
         Console.WriteLine("  buttons " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<Button>()
             .Where(b => b.isActiveAndEnabled).Select(b => Label(b) != null ? b.name + "[" + Label(b) + "]" : b.name)));
+        if (UnityEngine.Object.FindObjectsOfType<BackgroundController>().Any(b => b.GetComponent<Image>().isActiveAndEnabled))
+        {
+            Console.WriteLine("  background shown");
+        }
         PlayerCrosshair crosshair = UnityEngine.Object.FindObjectOfType<PlayerCrosshair>();
         if (crosshair != null)
         {

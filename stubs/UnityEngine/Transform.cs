@@ -46,6 +46,7 @@ namespace UnityEngine
             else if (was && !now) gameObject.Deactivate();
         }
 
+        public void SetAsFirstSibling() { if (parentT != null && parentT.children.Remove(this)) parentT.children.Insert(0, this); }
         public Transform FindChild(string name) { return children.Find(c => c.name == name); }
 
         public Vector3 localPosition { get { return lp; } set { lp = value; } }

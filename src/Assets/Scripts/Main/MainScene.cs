@@ -56,11 +56,15 @@ namespace Gameplay
                 Add(managers, type);
             }
             AddState<LoadingState, LoadingStateConnector>(managers);
-            AddState<TitleState, TitleStateConnector>(managers);
-            AddState<ChooseLevelState, ChooseLevelStateConnector>(managers);
+            AddBackground(AddState<TitleState, TitleStateConnector>(managers).connectorPrefab);
+            ChooseLevelState chooseLevel = AddState<ChooseLevelState, ChooseLevelStateConnector>(managers);
+            chooseLevel.onStartSoundConfig.clip = Resources.Load<AudioClip>("Sounds/ChooseLevel");
+            AddBackground(chooseLevel.connectorPrefab);
             AddState<StartLevelState, StartLevelStateConnector>(managers);
             AddState<LoadSceneryState, LoadSceneryStateConnector>(managers);
-            AddState<DisplayRulesState, DisplayRulesStateConnector>(managers);
+            DisplayRulesState displayRules = AddState<DisplayRulesState, DisplayRulesStateConnector>(managers);
+            displayRules.onStartSoundConfig.clip = Resources.Load<AudioClip>("Sounds/DisplayRules");
+            displayRules.connectorPrefab.windRuleGameObject.GetComponent<Text>().text = "Mind the wind!";
             AddState<TutorialState, TutorialStateConnector>(managers);
             AddState<GameplayState, GameplayStateConnector>(managers);
             AddState<PauseState, PauseStateConnector>(managers);
@@ -68,7 +72,7 @@ namespace Gameplay
             AddState<FailureState, FailureStateConnector>(managers).gameSound = GameSound.FAILURE;
             AddState<PreRewardedAdState, PreRewardedAdStateConnector>(managers);
             AddState<RateUsState, RateUsStateConnector>(managers);
-            AddState<FeedbackState, FeedbackStateConnector>(managers);
+            AddState<FeedbackState, FeedbackStateConnector>(managers).onStartSoundConfig.clip = Resources.Load<AudioClip>("Sounds/Feedback");
             managers.SetActive(true);
 
             BuildPlayer(canvas).SetActive(true);
@@ -126,6 +130,15 @@ namespace Gameplay
             TState state = Add<TState>(managers);
             state.connectorPrefab = BuildView<TConnector>();
             return state;
+        }
+
+        /// The first child, behind the rest of the view: the background that covers the world until a level is played.
+        private static void AddBackground(UIConnector view)
+        {
+            GameObject background = UIChild(view.gameObject, "Background");
+            background.transform.SetAsFirstSibling();
+            Add<Image>(background);
+            Add<BackgroundController>(background);
         }
 
         /// A view prefab: the connector with a child per public UI field, named after the field.
@@ -286,6 +299,11 @@ namespace Gameplay
             enemy.bestTargetTransform = Child(enemyObject, "Heart", new Vector3(0f, 1.35f, 0f)).transform;
             enemy.forbiddenToShoot = forbidden;
             enemy.addRigidbodyOnDeath = !(enemy is OrganicEnemy);
+            OrganicEnemy organicEnemy = enemy as OrganicEnemy;
+            if (organicEnemy != null)
+            {
+                organicEnemy.onDieSound.clip = Resources.Load<AudioClip>("Sounds/Die");
+            }
             return enemy;
         }
 
@@ -349,7 +367,7 @@ namespace Gameplay
                 Level(Win(SerializedLevelWinRule.WinRuleType.TARGET_KILLS, 2), Lose(SerializedLevelLoseRule.LoseRuleType.FORBIDDEN_TARGET_KILLED, 0), 0f,
                     Spawn(2, 2f, soldiers, eased), Spawn(2, 3f, allies, showHide)),
                 Level(Win(SerializedLevelWinRule.WinRuleType.OUT_OF_TIME, 20), Lose(SerializedLevelLoseRule.LoseRuleType.DIE, 0), 0f,
-                    Spawn(3, 4f, soldiers, attacking)),
+                    Spawn(6, 4f, soldiers, attacking)),
                 Level(Win(SerializedLevelWinRule.WinRuleType.TARGET_KILLS, 3), Lose(SerializedLevelLoseRule.LoseRuleType.OUT_OF_TIME, 120), -0.2f,
                     Spawn(2, 2f, soldiers, accumulated), Spawn(2, 3f, soldiers, showEaseHide)),
             };
@@ -378,15 +396,22 @@ namespace Gameplay
 
         private static LevelConfig Level(SerializedLevelWinRule win, SerializedLevelLoseRule lose, float wind, params EnemiesSpawnConfiguration[] enemies)
         {
-            return new LevelConfig
+            LevelConfig level = new LevelConfig
             {
                 sceneName = SceneryName,
                 winRule = win,
                 loseRule = lose,
                 wind = wind,
-                canDie = true,
+                cantHitForbiddenTargets = false,
                 enemies = new List<EnemiesSpawnConfiguration>(enemies)
             };
+            // Attackers can kill the player; allies must not be hit.
+            foreach (EnemiesSpawnConfiguration configuration in enemies)
+            {
+                level.canDie |= System.Array.Exists(configuration.movements, m => m is NavMeshEnemyMovement && ((NavMeshEnemyMovement)m).attacking);
+                level.cantHitForbiddenTargets |= System.Array.Exists(configuration.enemies, e => e.forbiddenToShoot);
+            }
+            return level;
         }
 
         /// The scenery scene: terrain on layer "Terrain" and a Scenery with the player positions.
