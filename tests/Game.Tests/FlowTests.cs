@@ -1,6 +1,8 @@
+using System.Linq;
 using Common.Managers;
 using Common.Managers.Audio;
 using Gameplay;
+using Gameplay.Enemies;
 using Gameplay.Rules;
 using Gameplay.States;
 using UnityEngine;
@@ -16,6 +18,7 @@ namespace Game.Tests
         {
             Run(0.5f);
             Assert.IsType<TitleState>(current);
+            Assert.True(BackgroundShown());
             FinishLevels(1);
             Click("playButton");
             Assert.IsType<ChooseLevelState>(current);
@@ -43,11 +46,13 @@ namespace Game.Tests
 
             Click("pauseButton");
             Click("backToMapButton");
+            Assert.False(BackgroundShown());
             Click("2");
             Run(0.5f);
             Assert.IsType<DisplayRulesState>(current);
-            Assert.Contains("Get <b>150</b> points. Aim for the heart!", Texts());
-            Assert.Contains("You have <b>60</b> seconds", Texts());
+            Assert.Equal(new[] { "2", "Mind the wind!", "Get <b>150</b> points. Aim for the heart!", "You have <b>60</b> seconds" }, Texts().Where(t => t.Length > 0));
+            Assert.Contains("[audio] play Sounds/ChooseLevel", Host.logs);
+            Assert.Contains("[audio] play Sounds/DisplayRules", Host.logs);
             Click("startButton");
             Assert.IsType<GameplayState>(current);
             Assert.Equal(1f, Time.timeScale);
@@ -266,14 +271,26 @@ namespace Game.Tests
             Assert.IsType<FailureState>(current);
         }
 
-        /// Level 4 is won by surviving its time.
+        /// Level 4 is won by surviving its time, killing every attacker as it comes.
         private static void WinLevelFour()
         {
             FinishLevels(3);
             PlayLevel(4);
-            Rules.stats.maxTime = 0f;
-            Run(2f);
+            for (int i = 0; i < 30 && current is GameplayState; i++)
+            {
+                foreach (Enemy enemy in LiveEnemies())
+                {
+                    enemy.GotHit(enemy.bestTargetTransform.position, Vector3.forward);
+                }
+                Run(1f);
+            }
             Assert.IsType<SuccessState>(current);
+            Assert.Contains("[audio] play Sounds/Die", Host.logs);
+        }
+
+        private static bool BackgroundShown()
+        {
+            return Object.FindObjectsOfType<BackgroundController>().Any(b => b.GetComponent<Image>().isActiveAndEnabled);
         }
 
         private static float MainVolume()
