@@ -369,7 +369,7 @@ namespace Gameplay
                 Level(Win(SerializedLevelWinRule.WinRuleType.OUT_OF_TIME, 20), Lose(SerializedLevelLoseRule.LoseRuleType.DIE, 0), 0f,
                     Spawn(6, 4f, soldiers, attacking)),
                 Level(Win(SerializedLevelWinRule.WinRuleType.TARGET_KILLS, 3), Lose(SerializedLevelLoseRule.LoseRuleType.OUT_OF_TIME, 120), -0.2f,
-                    Spawn(2, 2f, soldiers, accumulated), Spawn(2, 3f, soldiers, showEaseHide)),
+                    Spawn(2, 2f, soldiers, accumulated), Spawn(40, 3f, soldiers, showEaseHide)),
             };
         }
 
