@@ -164,7 +164,7 @@ namespace Gameplay
                 }
                 else
                 {
-                    Transform group = view.transform.FindChild(field.Name.Replace("Button", "GameObject"));
+                    Transform group = view.transform.FindChild(field.Name.Replace("Button", "GameObject").Replace("Text", "GameObject"));
                     GameObject child = UIChild(group != null ? group.gameObject : view, field.Name);
                     if (type == typeof(GameObject))
                     {
