@@ -68,7 +68,7 @@ namespace UnityEngine
         internal static void ResetStandIn() { user.signedIn = false; scores.Clear(); achievements.Clear(); }
     }
 
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         volatile bool done;
@@ -104,6 +104,7 @@ namespace UnityEngine
         public byte[] bytes => done ? data ?? new byte[0] : new byte[0];
         public string text => Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF');
         public override bool keepWaiting => !done;
+        public void Dispose() { data = null; }
     }
 
     internal static class ServicesReset

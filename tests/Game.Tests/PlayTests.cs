@@ -71,6 +71,13 @@ namespace Game.Tests
             Assert.Equal(Mathf.CeilToInt(GlobalConfig.get.bestTargetPoints * (1f - distance / GlobalConfig.get.enemyBoundingSphereRadius)), points);
             Assert.Equal(points.ToString(), popup.text);
             Assert.Equal(points + " / 150", Hud().pointsText.text);
+            Vector3 knockoff = Object.FindObjectsOfType<Enemy>().Single().GetComponent<Rigidbody>().velocity;
+            Assert.True(knockoff.z > 1f, "a killed target is knocked away from the camera: " + knockoff);
+
+            Assert.Equal("00:59", Hud().whiteTimerText.text);
+            Run(56f);
+            Assert.False(Hud().whiteTimerGameObject.activeSelf);
+            Assert.Equal("00:03", Hud().redTimerText.text);
             AssertNoErrors();
         }
 

@@ -68,11 +68,13 @@ namespace Gameplay.States
             rules.AddRange(loseRules);
             rules.Sort((r1, r2) => r1.displayPriority - r2.displayPriority);
 
+            int displayedRules = 0;
             for (int i = 0; i < Mathf.Min(rules.Count, 3); i++)
             {
                 Rule rule = rules[i];
 	            if (String.IsNullOrEmpty(rule.GetTutorialDescription()))
 		            continue;
+	            displayedRules++;
 
                 GameObject gameObject = (GameObject)Instantiate(rulePrefab);
                 gameObject.transform.SetParent(rulesContainer, false);
@@ -92,7 +94,7 @@ namespace Gameplay.States
 				this.gameObject.SetActive(true);
 			}
 
-		    bool windRuleCanFit = rules.Count < 4;
+		    bool windRuleCanFit = displayedRules < 4;
 		    if (wind && windRuleCanFit)
 		    {
 				windRuleGameObject.SetActive(true);

@@ -55,6 +55,7 @@ namespace Gameplay.States
             onStartSoundConfig.clip = Manager.Get<ClipsManager>().GetClipFor(gameSound);
             onStartSoundConfig.Play();
             
+            showAdOn = float.MaxValue;
             if (Manager.Get<ModelManager>().HasToShowAdForState(this))
             {
                 showAdOn = Time.realtimeSinceStartup + 1;

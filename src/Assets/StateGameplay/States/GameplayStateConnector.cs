@@ -76,7 +76,7 @@ namespace Gameplay.States
 
             string text = RankingsHelper.FormatTime(timeRemaining);
 
-            if (timeRemaining < 55)
+            if (timeRemaining > 5)
             {
                 redTimerGameObject.SetActive(false);
                 whiteTimerGameObject.SetActive(true);

@@ -23,7 +23,7 @@ namespace Gameplay.Rules
 		}
 
 		public override void ApplyStatsToConnector(Stats stats, GameplayStateConnector connector){
-			connector.ShowTimer (stats.passedTime);
+			connector.ShowTimer (stats.remainingTime);
 		}
 
 	    public override bool AllowsScoring()

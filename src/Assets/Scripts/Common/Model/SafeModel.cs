@@ -54,6 +54,7 @@ namespace Common.Model
             {
                 Debug.LogWarning(gameName + " model download from " + homeURL + " failed: " + www.error);
             }
+            www.Dispose();
             onDone();
         }
     }

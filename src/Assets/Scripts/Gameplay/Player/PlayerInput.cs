@@ -139,7 +139,7 @@ namespace Gameplay.Player {
             Vector2 mouseDiff = (Vector2)Input.mousePosition - touchStart.Value;
             analog.SetFingerOffset(mouseDiff);
 
-            Vector2 pixelsToInches = mouseDiff / Screen.dpi;
+            Vector2 pixelsToInches = mouseDiff / (Screen.dpi > 0 ? Screen.dpi : 160f);
             Vector2 weaponShake = GetCurrentShakeFactor();
             Vector2 weaponDiff = pixelsToInches * MonoBehaviourSingleton<GlobalConfig>.get.rotationSpeed + weaponShake;
 

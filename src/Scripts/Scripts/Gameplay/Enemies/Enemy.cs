@@ -82,7 +82,7 @@ namespace Gameplay.Enemies
 			rb.drag = MonoBehaviourSingleton<GlobalConfig>.get.enemyKnockoffDrag;
 			rb.centerOfMass = Vector3.zero;
 			Vector3 knockoffDir = (transform.position - Camera.main.transform.position).normalized;
-			Vector2 knockoffForce = knockoffDir * MonoBehaviourSingleton<GlobalConfig>.get.enemyKnockoffPower;
+			Vector3 knockoffForce = knockoffDir * MonoBehaviourSingleton<GlobalConfig>.get.enemyKnockoffPower;
 			rb.AddForceAtPosition(knockoffForce, hitPoint, ForceMode.Impulse);
 			rb.AddTorque(Random.insideUnitCircle.normalized * MonoBehaviourSingleton<GlobalConfig>.get.enemyKnockoffTorquePower, ForceMode.Impulse);
 		}

@@ -45,7 +45,7 @@ namespace Common.Managers.Audio
             source.panStereo = panStereo;
             source.pitch = 1f + UnityEngine.Random.Range(-randomizePitch, randomizePitch);
             source.Play();
-            UnityEngine.Object.Destroy(soundObject, clip.length);
+            UnityEngine.Object.Destroy(soundObject, clip.length / source.pitch);
         }
     }
 }

@@ -32,9 +32,10 @@ namespace Gameplay.Enemies.Movements
 
 			NavInfo navInfo = new NavInfo();
 			navInfo.path = GetNextPath();
+			int firstTargetPointIndex = Mathf.Min(1, navInfo.path.points.Count - 1);
 
 			enemy.transform.position = navInfo.path.points[0];
-			enemy.transform.rotation = Quaternion.LookRotation(navInfo.path.points[1] - enemy.transform.position);
+			enemy.transform.rotation = Quaternion.LookRotation(navInfo.path.points[firstTargetPointIndex] - enemy.transform.position);
 
 			navInfo.agent = enemy.gameObject.AddComponent<NavMeshAgent>();
 
@@ -49,8 +50,8 @@ namespace Gameplay.Enemies.Movements
 				navInfo.agent.speed = speed;
 			}
 
-			navInfo.targetPointIndex = 1;
-			navInfo.agent.SetDestination(navInfo.path.points[1]);
+			navInfo.targetPointIndex = firstTargetPointIndex;
+			navInfo.agent.SetDestination(navInfo.path.points[firstTargetPointIndex]);
 			navInfo.agent.autoBraking = false;
 			navInfo.agent.acceleration = 1000f;
 			navInfo.agent.angularSpeed = 120f;

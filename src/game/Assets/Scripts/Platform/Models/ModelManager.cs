@@ -158,7 +158,7 @@ namespace Gameplay
 
             int values = safeModel.settings.GetInt(keyRateUsReminderFirstLevel());
             int dividerId = safeModel.settings.GetInt(keyRateUsReminderNextLevelDivider());
-            if (levelNo == values || dividerId == 0 || (levelNo - values)%dividerId == 0)
+            if (levelNo == values || (levelNo > values && dividerId != 0 && (levelNo - values)%dividerId == 0))
             {
                 bool shownYet = (PlayerPrefs.GetInt(shownRateReminderPrefID + levelNo.ToString(), 0) == 1);
                 if (!shownYet)
