@@ -105,8 +105,8 @@ namespace Gameplay.Player {
 
             ShootingManager shootingManager = Manager.Get<ShootingManager>();
 
-            Vector3 spawnWorldPoint = Camera.main.WorldToScreenPoint(playerWeapon.arrowSpawnTransform.position);
-            Vector3 shootDir = Camera.main.ScreenPointToRay(spawnWorldPoint).direction;
+            Vector3 spawnScreenPoint = Camera.main.WorldToScreenPoint(playerWeapon.arrowSpawnTransform.position);
+            Vector3 shootDir = Camera.main.ScreenPointToRay(spawnScreenPoint).direction;
 
             float shootSpeed = MonoBehaviourSingleton<GlobalConfig>.get.arrowShootPower;
 

@@ -16,13 +16,13 @@ public class WeaponAnimatorInformer : StateMachineBehaviour {
 	}
 
 	private void Inform(Animator animator, InformMode mode){
-		var recoil = animator.gameObject.GetComponentInParent<PlayerWeaponAnimator> ();
-		if (recoil == null) {
+		var weaponAnimator = animator.gameObject.GetComponentInParent<PlayerWeaponAnimator> ();
+		if (weaponAnimator == null) {
 			throw new System.Exception ("Couldn't find PlayerWeaponAnimator!");
 		}
 
 		if (mode == InformMode.SHOOT_DONE) {
-			recoil.InformShootDone ();
+			weaponAnimator.InformShootDone ();
 		}
 	}
 

@@ -55,12 +55,12 @@ namespace Gameplay.States
             });
         }
 
-		public void FillWithLevels(List<LevelConfig> levelConfig){
+		public void FillWithLevels(List<LevelConfig> levelConfigs){
 		    loadedLocationIcons.Clear();
             
             var manager = Manager.Get<LevelsManager>();
 
-		    foreach (var config in levelConfig)
+		    foreach (var config in levelConfigs)
 		    {
                 var levelGO = Instantiate(levelPrefab);
                 FillLevelObject(manager, levelGO, config);

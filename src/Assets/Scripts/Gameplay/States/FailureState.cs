@@ -37,8 +37,8 @@ namespace Gameplay.States
             connector.onRestartButtonClicked = OnRestart;
             connector.onAchievementsButtonClicked = Social.ShowAchievementsUI;
 
-            bool soskippable = Manager.Get<LevelsManager>().IsSkippable(startParameter.levelConfig.levelNo);
-            if (!soskippable)
+            bool skippable = Manager.Get<LevelsManager>().IsSkippable(startParameter.levelConfig.levelNo);
+            if (!skippable)
             {
                 connector.skipGameObject.SetActive(false);
             }

@@ -156,9 +156,9 @@ namespace Gameplay
                 return false;
             }
 
-            int values = safeModel.settings.GetInt(keyRateUsReminderFirstLevel());
-            int dividerId = safeModel.settings.GetInt(keyRateUsReminderNextLevelDivider());
-            if (levelNo == values || (levelNo > values && dividerId != 0 && (levelNo - values)%dividerId == 0))
+            int firstLevel = safeModel.settings.GetInt(keyRateUsReminderFirstLevel());
+            int divider = safeModel.settings.GetInt(keyRateUsReminderNextLevelDivider());
+            if (levelNo == firstLevel || (levelNo > firstLevel && divider != 0 && (levelNo - firstLevel)%divider == 0))
             {
                 bool shownYet = (PlayerPrefs.GetInt(shownRateReminderPrefID + levelNo.ToString(), 0) == 1);
                 if (!shownYet)

@@ -24,11 +24,11 @@ namespace Gameplay
 
         public void Spawn(ParticleType type, Vector3 position, Quaternion rotation = new Quaternion(), Transform parent = null)
         {
-            var particlePrefab = spawner.Spawn((int)type, position, rotation);
-            particlePrefab.transform.parent = parent;
+            var particleObject = spawner.Spawn((int)type, position, rotation);
+            particleObject.transform.parent = parent;
             spawnedParticles.Add(new SpawnedParticleInfo()
             {
-                system = particlePrefab.GetComponentInChildren<ParticleSystem>(),
+                system = particleObject.GetComponentInChildren<ParticleSystem>(),
                 startTime = Time.realtimeSinceStartup,
             });
         }
