@@ -97,9 +97,7 @@ namespace Gameplay.Enemies
 			// apply interpolation
 			boundingSphereValue = MonoBehaviourSingleton<GlobalConfig>.get.bestTargetPointsCurve.Evaluate(boundingSphereValue);
 
-			int pointsToAward = Mathf.CeilToInt(MonoBehaviourSingleton<GlobalConfig>.get.bestTargetPoints * boundingSphereValue);
-
-			return pointsToAward;
+			return Mathf.CeilToInt(MonoBehaviourSingleton<GlobalConfig>.get.bestTargetPoints * boundingSphereValue);
 		}
 
 		private void FixedUpdate()
@@ -123,7 +121,7 @@ namespace Gameplay.Enemies
 			Manager.Get<RulesManager>().stats.remainingTargets--;
 		}
 
-		public bool isDead => hp == 0u;
+		public bool isDead => hp == 0;
 
 		public bool isWounded => hp < maxHp;
 

@@ -118,8 +118,7 @@ namespace Gameplay
 
             Debug.LogWarning("No wiec, unfinished: " + isNextLevelUnfinished + " , failures: " + PlayerPrefs.GetInt(failuresKey) + " failuresOK: " + failuresConditionOk + " , today: " + GetToday() + " lastSkipDay: " + PlayerPrefs.GetInt(lastSkipDayKey) + " notUsedToday: " + notUsedToday);
 
-            bool skippable = isNextLevelUnfinished && failuresConditionOk && notUsedToday;
-            return skippable;
+            return isNextLevelUnfinished && failuresConditionOk && notUsedToday;
         }
 
         private bool IsLevelUnfinished(int levelNo)

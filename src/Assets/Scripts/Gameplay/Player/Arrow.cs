@@ -97,8 +97,7 @@ namespace Gameplay.Player
 
         private float Damp(float timeElapsed)
         {
-            var power = GlobalConfig.get.arrowHitShakePower * Mathf.Cos(timeElapsed / shakeLength) * Mathf.Pow(EP, -Mathf.Abs(timeElapsed) * GlobalConfig.get.arrowHitShakeDamp);
-            return power;
+            return GlobalConfig.get.arrowHitShakePower * Mathf.Cos(timeElapsed / shakeLength) * Mathf.Pow(EP, -Mathf.Abs(timeElapsed) * GlobalConfig.get.arrowHitShakeDamp);
         }
 
         void OnCollisionEnter(Collision collision)

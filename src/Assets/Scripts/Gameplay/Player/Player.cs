@@ -146,7 +146,6 @@ namespace Gameplay.Player {
         public void Die() {
             TimeScaleHelper.value = MonoBehaviourSingleton<GlobalConfig>.get.dieTimeScale;
 
-            RulesManager rulesManager = Manager.Get<RulesManager>();
             rulesManager.stats.hp--;
 
             Gameplay.States.GameplayState state = Manager.Get<StateMachineManager>().currentState as Gameplay.States.GameplayState;

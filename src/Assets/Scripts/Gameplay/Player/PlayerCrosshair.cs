@@ -53,7 +53,7 @@ namespace Gameplay.Player {
             Vector3 weaponWorldPoint = playerWeapon.arrowSpawnTransform.position;
             Vector2 cameraPoint = Camera.main.WorldToViewportPoint(weaponWorldPoint);
 
-            crosshairRect.anchorMin = crosshairRect.anchorMax = (Vector2)cameraPoint;
+            crosshairRect.anchorMin = crosshairRect.anchorMax = cameraPoint;
         }
 
         void SetCrosshairAlpha(float alpha) {

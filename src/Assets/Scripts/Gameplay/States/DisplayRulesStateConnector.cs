@@ -106,9 +106,7 @@ namespace Gameplay.States
 
 		private Sprite GetSpriteFor(Rule rule)
 		{
-			string pathToIcon = rule.GetPathToIcon();
-			Sprite sprite = Resources.Load<Sprite>(pathToIcon);
-			return sprite;
+			return Resources.Load<Sprite>(rule.GetPathToIcon());
 		}
 	}
 }

@@ -181,8 +181,7 @@ namespace Gameplay
             int minLevels = safeModel.settings.GetInt(keyGlobalBannerRequirementMinLevelsID());
             int levelsDivider = safeModel.settings.GetInt(keyGlobalBannerRequirementLevelsDividerID());
             float probability = safeModel.settings.GetFloat(keyGlobalBannerRequirementProbabilityID());
-            bool requirementsFulfilled = RequirementsFulfilled(minSessions, minLevels, levelsDivider, probability);
-            return requirementsFulfilled;
+            return RequirementsFulfilled(minSessions, minLevels, levelsDivider, probability);
         }
 
         public bool HasToShowAdForState(State state)
