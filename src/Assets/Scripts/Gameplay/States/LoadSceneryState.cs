@@ -59,7 +59,7 @@ namespace Gameplay.States
 
         public override void UpdateState()
         {
-            // Esperamos a que la escena sea cargada para acceder al SceneryContext y cambiar al estado del gameplay
+            // Esperamos a que la escena sea cargada para acceder al Scenery y cambiar al estado del gameplay
             
             if (scenery == null || scenery == lastScenery)
             {
